@@ -1,0 +1,6 @@
+[System.Serializable]
+public class FigureData
+{
+    public int weight;
+    public ObstacleObjectType obstacleObjectType;
+}

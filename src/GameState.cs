@@ -1,0 +1,10 @@
+public enum GameState
+{
+    Initializing,
+    Building,
+    GamersTurn,
+    Busy,
+    Processing,
+    GameOver,
+    Menu
+}

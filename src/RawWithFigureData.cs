@@ -1,0 +1,5 @@
+[System.Serializable]
+public class RawWithFigureData
+{
+    public FigureData[] lineFigureData;
+}
