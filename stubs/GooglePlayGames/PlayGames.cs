@@ -15,10 +15,9 @@ namespace GooglePlayGames
 
         public ILocalUser localUser { get; } = new LocalUser();
 
-        public static PlayGamesPlatform Activate()
+        public static void Activate()
         {
             Social.Active = instance;
-            return instance;
         }
 
         // Keeps each leaderboard's best score.
