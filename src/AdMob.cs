@@ -74,7 +74,8 @@ public class AdMob {
         }
 
         // Starts a fresh load after every attempt, shown or not, so the next call has an ad to
-        // show.
+        // show; the old ad is destroyed first.
+        interstitial.Destroy ();
         LoadInterstitial ();
     }
 

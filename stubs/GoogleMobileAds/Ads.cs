@@ -74,6 +74,12 @@ namespace GoogleMobileAds.Api
             loaded = false;
             return shown;
         }
+
+        public void Destroy()
+        {
+            loaded = false;
+            Console.WriteLine(kind + " destroyed: " + adUnitId);
+        }
     }
 
     public class BannerView : AdUnit
@@ -90,11 +96,6 @@ namespace GoogleMobileAds.Api
         public void Hide()
         {
             Console.WriteLine("Banner hidden: " + adUnitId);
-        }
-
-        public void Destroy()
-        {
-            Console.WriteLine("Banner destroyed: " + adUnitId);
         }
     }
 
