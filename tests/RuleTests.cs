@@ -7,8 +7,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 13 and 14 and the rules the jobs rest on, in this process on the engine stand-in. The tests
-// of this class run one at a time, as they share the engine.
+// Nevalyashka's return, the own calls of AdMob and GoogleGameServices, and the rules that play rests
+// on, in this process on the engine stand-in. The tests of this class run one at a time, as they
+// share the engine.
 public class RuleTests
 {
     public RuleTests()
